@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum GamePlayState{
+	idle,
+	running,
+	pause,
+	end,
+	gameOver
+}
