@@ -115,7 +115,7 @@ public class Game : MonoBehaviour {
 
 		isGameRunning = true;
 
-		StartCoroutine (StartSpawn());
+		StartCoroutine ("StartSpawn");
 
 		InvokeRepeating ("UpdateSpeed",3f,2f);
 	}

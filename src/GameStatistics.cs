@@ -78,7 +78,8 @@ public class GameStatistics : MonoBehaviour {
 
     public void LoadProfile() {
 
-		TutorialFlag = SoundFlag = true;
+		TutorialFlag = System.Convert.ToBoolean(PlayerPrefs.GetInt("Tutorial"));
+		SoundFlag = System.Convert.ToBoolean(PlayerPrefs.GetInt("Sound"));
 
 		PlayerLife = PlayerPrefs.GetInt("PlayerLife");
 		HiScore = PlayerPrefs.GetInt("HighScore");

@@ -113,11 +113,13 @@ namespace UnityEngine {
 	}
 
 	public class MonoBehaviour : Behaviour {
-		public void StartCoroutine(IEnumerator routine) => Engine.Run(this, routine, routine.GetType().Name);
+		public void StartCoroutine(IEnumerator routine) => Engine.Run(this, routine, null);
 
-		// A coroutine's iterator is named after the method that made it: <StartSpawn>d__N.
-		public void StopCoroutine(string methodName) =>
-			Engine.routines.RemoveAll(r => r.owner == this && r.tag.StartsWith("<" + methodName + ">"));
+		public void StartCoroutine(string methodName) =>
+			Engine.Run(this, (IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null), methodName);
+
+		// As in Unity, only a coroutine started by that name stops.
+		public void StopCoroutine(string methodName) => Engine.routines.RemoveAll(r => r.owner == this && r.tag == methodName);
 
 		public void InvokeRepeating(string methodName, float time, float repeatRate) =>
 			Engine.Run(this, Repeat(methodName, time, repeatRate), methodName);
