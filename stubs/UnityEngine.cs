@@ -106,8 +106,8 @@ namespace UnityEngine {
 			}
 		}
 
-		// A message goes to the method of that name, private or public, where the script has one.
-		internal void Send(string message, params object[] args) =>
+		// A message goes to the method of that name, private or public, where the script has one; it returns what the method does.
+		internal object Send(string message, params object[] args) =>
 			GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
 				?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, args, null);
 	}
@@ -115,8 +115,7 @@ namespace UnityEngine {
 	public class MonoBehaviour : Behaviour {
 		public void StartCoroutine(IEnumerator routine) => Engine.Run(this, routine, null);
 
-		public void StartCoroutine(string methodName) =>
-			Engine.Run(this, (IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null), methodName);
+		public void StartCoroutine(string methodName) => Engine.Run(this, (IEnumerator)Send(methodName), methodName);
 
 		// As in Unity, only a coroutine started by that name stops.
 		public void StopCoroutine(string methodName) => Engine.routines.RemoveAll(r => r.owner == this && r.tag == methodName);
